@@ -132,14 +132,21 @@ namespace WPFExcelReport
 
         private void btnReport_Click(object sender, RoutedEventArgs e)
         {
-            // A new data object built from the global parameters supplies the Excel agent the
-            // report writes through.
-            m_DataX = new WB08RData(dicParamater);
-            m_DataX.OracleDB = OracleDB;
-            m_DataX.proxy = proxy;
-            m_rpt.exAgent = m_DataX.exAgent;
-            m_rpt.dsSource = setUI;
-            m_rpt.REPORT2EXCEL("EXCEL");
+            try
+            {
+                // A new data object built from the global parameters supplies the Excel agent the
+                // report writes through.
+                m_DataX = new WB08RData(dicParamater);
+                m_DataX.OracleDB = OracleDB;
+                m_DataX.proxy = proxy;
+                m_rpt.exAgent = m_DataX.exAgent;
+                m_rpt.dsSource = setUI;
+                m_rpt.REPORT2EXCEL("EXCEL");
+            }
+            catch (Exception ex)
+            {
+                Tracer.Error(ex.StackTrace, ex);
+            }
         }
     }
 

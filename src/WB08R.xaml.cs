@@ -265,9 +265,9 @@ namespace WPFExcelReport
             exAgent.Open(strTemplate);
             exAgent.Company = "";
             exAgent.strExcelFile = strExcelFile;
-            // Month and day are not zero-padded, so the date part varies in length. Example: 5
-            // March of year Y gives "Y35", 15 January gives "Y115".
-            string DayPath = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+            // Month and day are zero-padded so no two days share a file. Example: 5 November of
+            // year Y gives "Y1105", 15 January gives "Y0115".
+            string DayPath = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00");
             strRepPath = "Sales\\坯布结存报表" + DayPath + ".xls";
             // The sheet name is the short local time with colons removed, so two exports in the
             // same minute produce the same sheet name.

@@ -76,7 +76,7 @@ namespace WPFExcelReport.Tests
             Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName);
             Directory.CreateDirectory("C:/intex.w/Report/ZENVAREL");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ZENVARELSummaryReport.xls"), "C:/intex.w/Report/ZENVAREL/ZENVARELSummaryReport.xls");
-            string strPath = "Sales/坯布结存报表" + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day + ".xls";
+            string strPath = "Sales/坯布结存报表" + DateTime.Now.ToString("yyyyMMdd") + ".xls";
             if (bDayFileExists)
             {
                 Directory.CreateDirectory("Sales");

@@ -87,7 +87,7 @@ namespace WPFExcelReport
         {
             try
             {
-                iNTEXDataSet = (ReflectionStudio.Core.Database.INTEXDataSet)FindResource("iNTEXDataSet");
+                iNTEXDataSet = (INTEXDataSet)FindResource("iNTEXDataSet");
                 setUI = (DataSet)TryFindResource("setUI");
                 if (setUI == null)
                 {
